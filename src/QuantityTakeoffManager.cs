@@ -2,9 +2,8 @@ using Autodesk.AECC.Interop.Land;
 using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.ApplicationServices.Core;
 using Autodesk.AutoCAD.DatabaseServices;
-using Autodesk.AutoCAD.DatabaseServices.Filters;
 using Autodesk.AutoCAD.Runtime;
-using FDOT.CADD.Common;
+using PELTELIN.CADD.Common;
 using NCalc;
 using System;
 using System.Collections.Generic;
@@ -82,8 +81,8 @@ namespace QuantityTakeoffManager
                             // Load Entity Manager Data into Quantity Takeoff Object Data
                             EntityManagerDataLoader.LoadEntityManagerData(quantityTakeoffObjectData);
 
-                            // Verify that this Element is Managed by the FDOT Entity Manager
-                            if (quantityTakeoffObjectData.EntityManagerData.ApplicationName == "FDOTEntityManager")
+                            // Verify that this Element is Managed by the PELTELIN Entity Manager
+                            if (quantityTakeoffObjectData.EntityManagerData.ApplicationName == "PELTELINEntityManager")
                             {
 
                                 // Load Geometry Data into Quantity Takeoff Object Data
@@ -140,7 +139,7 @@ namespace QuantityTakeoffManager
                                     // A true return from LoadPayItemData is treated as a failure.
                                     // The failure ends the loop for all remaining entities, not
                                     // just this one. The transaction is still aborted below.
-                                    FDOT.CADD.Common.Utilities.WriteToLogFile(LogFilePath, "Unable to Load Pay Item XML File, Aborting Quantity Calculation", null);
+                                    PELTELIN.CADD.Common.Utilities.WriteToLogFile(LogFilePath, "Unable to Load Pay Item XML File, Aborting Quantity Calculation", null);
                                     ErrorsFound = true;
                                     break;
                                 }

@@ -5,7 +5,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
-using Autodesk.AutoCAD.EditorInput;
 using Autodesk.Civil.DatabaseServices;
 using PELTELIN.CADD.Civil3D;
 using PELTELIN.CADD.Reports;
@@ -146,8 +145,8 @@ namespace QuantityTakeoffManager
             // "P:\Projects\Road12\Design\a.dwg", the relative path is "Road12\Design\a.dwg" and
             // the project name becomes "Road12", giving "P:\Projects\Road12\calculations".
             string relativePath = documentName.Replace(PELTELINAutoCADEnvironment.ProjectsDirectoryReg, "");
-            int separatorIndex = relativePath.IndexOf("\\");
-            // No backslash means the drawing is not inside a project subfolder, so no calculations
+            int separatorIndex = relativePath.IndexOf(Path.DirectorySeparatorChar);
+            // No separator means the drawing is not inside a project subfolder, so no calculations
             // folder can be derived.
             if (separatorIndex < 0)
             {

@@ -146,6 +146,43 @@ namespace QuantityTakeoffManager
         }
 
         /// <summary>
+        /// Loads the object's data points and its measured quantities: Count is 1 for every object,
+        /// Length is a curve's or a pipe's length, Area a closed curve's or a hatch's area, and
+        /// ObjectName the name of a block, structure or pipe.
+        /// </summary>
+        internal static void LoadGeometryData(DBObject dbObject, QuantityTakeoffObjectData quantityTakeoffObjectData)
+        {
+            quantityTakeoffObjectData.DataPoints = GetObjectDataPoints(dbObject);
+            quantityTakeoffObjectData.Count = 1;
+
+            if (dbObject is Curve curve)
+            {
+                quantityTakeoffObjectData.Length = curve.GetDistanceAtParameter(curve.EndParam) - curve.GetDistanceAtParameter(curve.StartParam);
+                if (curve.Closed)
+                {
+                    quantityTakeoffObjectData.Area = curve.Area;
+                }
+            }
+            else if (dbObject is Hatch hatch)
+            {
+                quantityTakeoffObjectData.Area = hatch.Area;
+            }
+            else if (dbObject is Pipe pipe)
+            {
+                quantityTakeoffObjectData.Length = pipe.Length2D;
+                quantityTakeoffObjectData.ObjectName = pipe.Name;
+            }
+            else if (dbObject is Structure structure)
+            {
+                quantityTakeoffObjectData.ObjectName = structure.Name;
+            }
+            else if (dbObject is BlockReference blockReference)
+            {
+                quantityTakeoffObjectData.ObjectName = blockReference.Name;
+            }
+        }
+
+        /// <summary>
         /// Opens the current space for write only so that debug mode can add a magenta DBPoint at
         /// each collected point. While debug is true, every call adds points to the drawing.
         /// </summary>

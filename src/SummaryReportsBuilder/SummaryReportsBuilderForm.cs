@@ -99,7 +99,7 @@ namespace SummaryReportsBuilder
                 PdfDocument pdfDocument = new PdfDocument(PdfPageSize.Letter.Rotate(), 36, 36, 36, 36);
                 PdfWriter.GetInstance(pdfDocument, pdfStream);
                 pdfDocument.Open();
-                pdfDocument.Add(new PdfParagraph(worksheet.Cells[ExcelUtilities.TitleCell].Text + "\n\n", new PdfFont(PdfFont.HELVETICA, 14, PdfFont.BOLD)));
+                pdfDocument.Add(new PdfParagraph(worksheet.Cells[ExcelUtilities.TitleCell].Text, new PdfFont(PdfFont.HELVETICA, 14, PdfFont.BOLD)) { SpacingAfter = 12 });
 
                 PdfPTable table = new PdfPTable(visibleColumns.Count) { WidthPercentage = 100, HeaderRows = 1 };
                 for (int row = ExcelUtilities.HeaderRow; row <= worksheet.Dimension.End.Row; row++)

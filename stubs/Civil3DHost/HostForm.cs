@@ -25,15 +25,9 @@ namespace Civil3DHost
         public HostForm(string plugInPath, string[] drawingPaths)
         {
             plugIn = Assembly.LoadFrom(plugInPath);
-            foreach (string drawingPath in drawingPaths)
-            {
-                Application.DocumentManager.Open(drawingPath);
-            }
-            if (drawingPaths.Length == 0)
-            {
-                Application.DocumentManager.Add("");
-            }
-            Document[] documents = Application.DocumentManager.Cast<Document>().ToArray();
+            Document[] documents = drawingPaths.Length == 0
+                ? new[] { Application.DocumentManager.Add("") }
+                : drawingPaths.Select(Application.DocumentManager.Open).ToArray();
             Application.DocumentManager.MdiActiveDocument = documents[0];
 
             Text = "Civil 3D (stand-in host)";

@@ -103,11 +103,19 @@ namespace PELTELIN.CADD.Reports
         }
 
         /// <summary>
-        /// Hands the workbook to the system's program for it.
+        /// Hands the workbook to the system's program for it. Mono's shell execute refuses a file
+        /// that is not executable, so on Unix the desktop's opener is called.
         /// </summary>
         public static void OpenExcelSpreadsheet(string reportFilePath)
         {
-            Process.Start(reportFilePath);
+            if (System.Environment.OSVersion.Platform == System.PlatformID.Unix)
+            {
+                Process.Start("xdg-open", "\"" + reportFilePath + "\"");
+            }
+            else
+            {
+                Process.Start(reportFilePath);
+            }
         }
 
         private static string GetFieldValue(SummaryTableData row, string fieldName)

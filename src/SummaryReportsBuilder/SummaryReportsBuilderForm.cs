@@ -147,6 +147,7 @@ namespace SummaryReportsBuilder
             groupBoxReports.TabStop = false;
             groupBoxReports.Text = "Summary Reports";
             checkedListBoxReports.CheckOnClick = true;
+            checkedListBoxReports.IntegralHeight = false;
             checkedListBoxReports.Dock = DockStyle.Fill;
             checkedListBoxReports.Name = "checkedListBoxReports";
             checkedListBoxReports.TabIndex = 1;

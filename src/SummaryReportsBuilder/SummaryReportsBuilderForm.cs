@@ -76,8 +76,9 @@ namespace SummaryReportsBuilder
             List<string> pdfFiles = new List<string>();
             foreach (string reportFile in checkedListBoxReports.CheckedItems)
             {
-                string pdfFile = Path.ChangeExtension(Path.Combine(outputDirectory, reportFile), ".pdf");
-                CreatePdf(Path.Combine(outputDirectory, reportFile), pdfFile);
+                string reportPath = Path.Combine(outputDirectory, reportFile);
+                string pdfFile = Path.ChangeExtension(reportPath, ".pdf");
+                CreatePdf(reportPath, pdfFile);
                 pdfFiles.Add(pdfFile);
             }
             return pdfFiles;

@@ -47,8 +47,6 @@ namespace Autodesk.AutoCAD.ApplicationServices
 
         public event DocumentCollectionEventHandler DocumentActivated;
 
-        public int Count => documents.Count;
-
         public Document MdiActiveDocument
         {
             get { return active; }

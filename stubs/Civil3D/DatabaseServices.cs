@@ -23,7 +23,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         internal DBObject Object { get; }
         internal long Value { get; }
 
-        public static ObjectId Null => new ObjectId();
         public bool IsNull => Object == null;
 
         public bool Equals(ObjectId other) => Value == other.Value;
@@ -35,8 +34,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
     public class ObjectIdCollection : IEnumerable
     {
         private readonly List<ObjectId> ids = new List<ObjectId>();
-
-        public int Count => ids.Count;
 
         public int Add(ObjectId value)
         {
@@ -81,7 +78,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
             this.values = new List<TypedValue>(values);
         }
 
-        public TypedValue[] AsArray() => values.ToArray();
         public IEnumerator<TypedValue> GetEnumerator() => values.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
         public void Dispose() { }
@@ -289,7 +285,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private readonly List<Entity> entities = new List<Entity>();
 
         public string Name { get; set; } = "";
-        public string PathName { get; internal set; } = "";
         public bool IsFromExternalReference { get; internal set; }
         public bool IsResolved { get; internal set; }
 

@@ -34,7 +34,7 @@ namespace Autodesk.AutoCAD.DatabaseServices
             foreach (XElement xref in drawing.Elements("XRef"))
             {
                 string xrefPath = Path.Combine(Path.GetDirectoryName(path), (string)xref.Attribute("path"));
-                BlockTableRecord record = new BlockTableRecord { Name = (string)xref.Attribute("name"), PathName = xrefPath, IsFromExternalReference = true, IsResolved = File.Exists(xrefPath) };
+                BlockTableRecord record = new BlockTableRecord { Name = (string)xref.Attribute("name"), IsFromExternalReference = true, IsResolved = File.Exists(xrefPath) };
                 blockTable.Add(record);
                 if (record.IsResolved)
                 {

@@ -75,7 +75,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public override double EndParam => Length;
         public override double GetDistanceAtParameter(double value) => value;
         public override Point3d GetPointAtParameter(double value) => Length == 0 ? start : Between(start, end, value / Length);
-        public override Extents3d? Bounds => Extents(new[] { start, end });
     }
 
     /// <summary>A counterclockwise arc; its parameter is the angle in radians.</summary>
@@ -137,8 +136,6 @@ namespace Autodesk.AutoCAD.DatabaseServices
         /// <summary>The area enclosed as if closed (shoelace).</summary>
         public override double Area => Math.Abs(Enumerable.Range(0, vertices.Count).Sum(i =>
             vertices[i].X * vertices[(i + 1) % vertices.Count].Y - vertices[(i + 1) % vertices.Count].X * vertices[i].Y)) / 2;
-
-        public override Extents3d? Bounds => Extents(Enumerable.Range(0, vertices.Count).Select(Vertex));
 
         public override void Explode(DBObjectCollection entitySet)
         {

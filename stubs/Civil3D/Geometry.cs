@@ -17,8 +17,6 @@ namespace Autodesk.AutoCAD.Geometry
         public double Z { get; }
 
         public static Point3d Origin => new Point3d(0, 0, 0);
-
-        public override string ToString() => "(" + X + "," + Y + "," + Z + ")";
     }
 
     public struct Point2d
@@ -91,8 +89,6 @@ namespace Autodesk.AutoCAD.Geometry
         private readonly List<Point3d> points = new List<Point3d>();
 
         public int Count => points.Count;
-
-        public Point3d this[int index] => points[index];
 
         public int Add(Point3d value)
         {

@@ -24,17 +24,18 @@ namespace QuantityTakeoffManager
             // switches drawings.
             Application.ShowModelessDialog(quantityTakeoffManagerForm);
 
-            // Each run of the command adds another handler, so after several runs one activation
-            // refreshes the form several times.
+            // The handler is removed before it is added, so after several runs one activation
+            // still refreshes the form once.
+            Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.DocumentActivated -= DocumentActivatedEventHandler;
             Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.DocumentActivated += DocumentActivatedEventHandler;
         }
 
         public void DocumentActivatedEventHandler(object senderObj, DocumentCollectionEventArgs args)
         {
-            if (args.Document != null) 
+            if (args.Document != null && !quantityTakeoffManagerForm.IsDisposed) 
             {
                 // Refreshes the alignment list whenever a drawing becomes active, so the list
-                // matches that drawing.
+                // matches that drawing; a closed form is left alone.
                 quantityTakeoffManagerForm.InitializeAlignmentsComboBox();
             }
         }        

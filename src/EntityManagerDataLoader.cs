@@ -112,10 +112,14 @@ namespace QuantityTakeoffManager
                         {
                             char[] charSeparators = new char[] { ',' };
 
-                            // Splitting on every comma means a value that contains a comma is cut
-                            // short at field 3, and fewer than four fields throws and ends the
-                            // whole load.
-                            string[] result = type.Split(charSeparators, StringSplitOptions.None);
+                            // At most four fields, so a value that contains a comma stays whole in
+                            // field 3; an entry with fewer than four fields has no value and is skipped.
+                            string[] result = type.Split(charSeparators, 4, StringSplitOptions.None);
+
+                            if (result.Length < 4)
+                            {
+                                continue;
+                            }
 
                             if (result[0] == "adhoc=\"BARRIER WIDTH\"")
                             {

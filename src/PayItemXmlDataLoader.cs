@@ -98,7 +98,7 @@ namespace QuantityTakeoffManager
                                                             unitOfMeasure = item.Element("UnitOfMeasure").Attribute("units").Value,
                                                             computeMethod = item.Element("ComputeMethod").Value,
                                                             computeMethodDescription = item.Element("ComputeMethodDescription").Value,
-                                                            Adhocs = item.Element("Adhocs")
+                                                            Adhocs = item.Element("Adhocs") ?? new XElement("Adhocs")
                                                          };
 
                             // Any() runs the query once and the foreach runs it again; the file is
@@ -119,15 +119,14 @@ namespace QuantityTakeoffManager
                                     quantityTakeoffPayItemData.ComputeMethodData.ComputeMethod = payItemFromXmlProperties.computeMethod.ToUpper();
                                     quantityTakeoffPayItemData.ComputeMethodData.ComputeMethodDescription = payItemFromXmlProperties.computeMethodDescription;
 
-                                    // Throws if the entry has no Adhocs element, and the catch
-                                    // then stops all remaining items.
+                                    // An entry without an Adhocs element has no adhoc values.
                                     foreach (var adhoc in payItemFromXmlProperties.Adhocs.Elements())
                                     {
                                         string name = adhoc.Attribute("Name").Value.ToUpper();
                                         string value = adhoc.Attribute("Value").Value;
 
                                         // The unit of measure value is also provided as an adhoc
-                                        if (name == payItemFromXmlProperties.unitOfMeasure)
+                                        if (name == payItemFromXmlProperties.unitOfMeasure.ToUpper())
                                         {
                                             quantityTakeoffPayItemData.ComputeMethodData.QuantityValue = value;
                                         }

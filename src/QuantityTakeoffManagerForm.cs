@@ -206,8 +206,10 @@ namespace QuantityTakeoffManager
 
         private void buttonCreatePdf_Click(object sender, EventArgs e)
         {
-            var vm = new SummaryReportsBuilderForm(txtOutputFileLocation.Text);
-            vm.ShowDialog();
+            using (var vm = new SummaryReportsBuilderForm(txtOutputFileLocation.Text))
+            {
+                vm.ShowDialog();
+            }
         }
 
 

@@ -13,12 +13,12 @@ namespace QuantityTakeoffManager
 
     internal class QuantityTakeoffObjectDataLoader
     {
-        private static bool debug = true;
+        private static bool debug = false;
 
         /// <summary>
         /// Projects every data point onto the baseline and stores the station range and offset
-        /// range. With no data points nothing is written, so the object keeps its previous station
-        /// and offset values.
+        /// range. With no data points, or none that projects, nothing is written, so the object keeps
+        /// its previous station and offset values.
         /// </summary>
         internal static void LoadMinMaxStationAndOffset(Autodesk.Civil.DatabaseServices.Alignment baselineAlignment, QuantityTakeoffObjectData quantityTakeoffObjectData)
         {
@@ -39,8 +39,7 @@ namespace QuantityTakeoffManager
                     try
                     {
                         // Throws for points the alignment cannot project; those points are
-                        // skipped. If every point fails, the range stays at 0.0 and both stations
-                        // show station 0.
+                        // skipped.
                         baselineAlignment.StationOffset(pt.X, pt.Y, ref station, ref offset);
 
                         if (firstLoaded)
@@ -79,11 +78,14 @@ namespace QuantityTakeoffManager
 
                 // Start and end strings include station equations, but SortStation keeps the raw
                 // numeric minimum, so sorting follows the real distance along the baseline.
-                quantityTakeoffObjectData.StartStation = baselineAlignment.GetStationStringWithEquations(minStation);
-                quantityTakeoffObjectData.EndStation = baselineAlignment.GetStationStringWithEquations(maxStation);
-                quantityTakeoffObjectData.SortStation = minStation;
-                quantityTakeoffObjectData.MinOffset = minOffset;
-                quantityTakeoffObjectData.MaxOffset = maxOffset;
+                if (!firstLoaded)
+                {
+                    quantityTakeoffObjectData.StartStation = baselineAlignment.GetStationStringWithEquations(minStation);
+                    quantityTakeoffObjectData.EndStation = baselineAlignment.GetStationStringWithEquations(maxStation);
+                    quantityTakeoffObjectData.SortStation = minStation;
+                    quantityTakeoffObjectData.MinOffset = minOffset;
+                    quantityTakeoffObjectData.MaxOffset = maxOffset;
+                }
             }
         }
 
@@ -104,6 +106,7 @@ namespace QuantityTakeoffManager
                     TypedValue rbItem = rbEnumerator.Current;
                     entityManagerXData.EntityManagerXDataList.Add(rbItem);
                 }
+                rb.Dispose();
             }
         }
 
@@ -124,6 +127,7 @@ namespace QuantityTakeoffManager
                     TypedValue rbItem = rbEnumerator.Current;
                     payItemXData.EntityPayItemDataList.Add(rbItem);
                 }
+                rb.Dispose();
             }
         }
 
@@ -142,6 +146,7 @@ namespace QuantityTakeoffManager
                     TypedValue rbItem = rbEnumerator.Current;
                     formulaParameterXData.FormulaParametersList.Add(rbItem);
                 }
+                rb.Dispose();
             }
         }
 
@@ -314,12 +319,13 @@ namespace QuantityTakeoffManager
             {
                 /* Otherwise attempt explode */
                 var objs = new DBObjectCollection();
-                /* Adjust Hatch pattern for Processing */
+                Hatch hatch = null;
+                /* Adjust Hatch pattern for Processing, on a Clone so the Drawing's Hatch stays as it is */
                 if (ent is Hatch)
                 {
-                    Hatch hatch = (Hatch)ent;
                     try
                     {
+                        hatch = (Hatch)ent.Clone();
                         double ara = hatch.Area;
                         if (ara <= 1000) { hatch.PatternScale = 1; hatch.PatternSpace = 1; }
                         else if (ara <= 10000) { hatch.PatternScale = 5; hatch.PatternSpace = 5; }
@@ -340,7 +346,7 @@ namespace QuantityTakeoffManager
                     // Explode creates new, non-database entities. Each one is disposed after its
                     // points are collected, including entities that are invisible or are not an
                     // Entity.
-                    ent.Explode(objs);
+                    (hatch ?? ent).Explode(objs);
                     if (objs.Count > 0)
                     {
                         try
@@ -373,6 +379,7 @@ namespace QuantityTakeoffManager
                 {
                     MessageBox.Show($"Unexpected Exception!\n\nMessage: {e1.Message}\n\nType:{e1.GetType()}", "CollectPoints", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
+                hatch?.Dispose();
             }
             return pts;
         }
@@ -425,6 +432,7 @@ namespace QuantityTakeoffManager
                             pts.Add(pl.EvaluatePoint(pt.RotateBy(txt.Rotation, Point2d.Origin)));
                         }
                     }
+                    dt.Dispose();
                 }
             }
         }

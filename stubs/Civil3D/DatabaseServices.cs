@@ -120,6 +120,15 @@ namespace Autodesk.AutoCAD.DatabaseServices
             return xData.TryGetValue(applicationName, out values) ? new ResultBuffer(values.ToArray()) : null;
         }
 
+        /// <summary>A copy outside the database, with no id, as the host's Clone gives.</summary>
+        public virtual object Clone()
+        {
+            DBObject clone = (DBObject)MemberwiseClone();
+            clone.ObjectId = default(ObjectId);
+            clone.Database = null;
+            return clone;
+        }
+
         public virtual void Dispose() { }
     }
 

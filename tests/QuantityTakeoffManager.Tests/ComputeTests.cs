@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Autodesk.AECC.Interop.Land;
 using Autodesk.AutoCAD.DatabaseServices;
@@ -24,6 +26,7 @@ namespace QuantityTakeoffManager.Tests
                 ["1A2 0520 1 10"] = 78.54,     // quarter arc of radius 50, LF
                 ["1B0 0285 711"] = 120,        // closed polyline, 1080 SF / 9
                 ["1B0 0334 1 13"] = 13.2,      // 120 SY x THICKNESS 2 (override) x 110 / 2000
+                ["1B1 0285 711"] = 100,        // hatch, 900 SF / 9
                 ["1D0 0425 1351"] = 1,         // structure count, EA
                 ["1E0 0520 1 10"] = 250,       // line on the side street
                 ["2D1 0430175118"] = 300,      // pipe in the external reference
@@ -34,15 +37,20 @@ namespace QuantityTakeoffManager.Tests
             Assert.Equal("4+00.00", pipe.EndStation);
             // The pay item that the catalog lacks leaves its object out, with a message.
             Assert.Equal("Pay Item \"0999 999  \" Not Found in AECMERGE.xml", QuantityTakeoffManager.EventViewerMessageList.Single().Message);
-            // The takeoff's debug points are undone with its transaction.
-            Assert.Equal(9, TestSupport.ModelSpace().Cast<ObjectId>().Count());
+            // The takeoff leaves the drawing as it was: no points added, the hatch's pattern kept.
+            Assert.Equal(10, TestSupport.ModelSpace().Cast<ObjectId>().Count());
+            using (Transaction transaction = Autodesk.AutoCAD.ApplicationServices.Core.Application.DocumentManager.MdiActiveDocument.TransactionManager.StartTransaction())
+            {
+                Hatch hatch = (Hatch)transaction.GetObject(data.QuantityTakeoffObjectsList.Single(o => o.ObjectHandle == "1B1").ObjectId, OpenMode.ForRead);
+                Assert.Equal(new object[] { "SOLID", 1.0 }, new object[] { hatch.PatternName, hatch.PatternScale });
+            }
         }
 
         [Fact]
         public void AlignmentFilterAndExternalReferencesChooseTheObjects()
         {
             Assert.Equal(new[] { "1E0" }, TestSupport.ComputeTestRoad("CL Side", true).QuantityTakeoffObjectsList.Select(o => o.ObjectHandle));
-            Assert.Equal(new[] { "1A0", "1A2", "1B0", "1D0", "2D1" }, TestSupport.ComputeTestRoad("CL Main", true).QuantityTakeoffObjectsList.Select(o => o.ObjectHandle));
+            Assert.Equal(new[] { "1A0", "1A2", "1B0", "1B1", "1D0", "2D1" }, TestSupport.ComputeTestRoad("CL Main", true).QuantityTakeoffObjectsList.Select(o => o.ObjectHandle));
             Assert.DoesNotContain("2D1", TestSupport.ComputeTestRoad("All", false).QuantityTakeoffObjectsList.Select(o => o.ObjectHandle));
         }
 
@@ -106,6 +114,7 @@ namespace QuantityTakeoffManager.Tests
                 new TypedValue(1000, "AlignmentName=CL Main"), new TypedValue(1000, "PayItem=0520 1 10"),
                 new TypedValue(1000, "Description=Curb, right"), new TypedValue(1000, "adhoc=\"FUNCTION\",STRING,,\"Storm\""),
                 new TypedValue(1000, "adhoc=\"DESIGN NOTES\",STRING,,\"Match existing\""), new TypedValue(1070, (short)5),
+                new TypedValue(1000, "adhoc=\"CONST. PHASE\",STRING,,\"Phase 1, north\""),
             });
             QuantityTakeoffObjectData other = new QuantityTakeoffObjectData();
             other.EntityManagerXData.EntityManagerXDataList.AddRange(new[] { new TypedValue(1001, "OtherApplication"), new TypedValue(1000, "AlignmentName=CL Main") });
@@ -114,10 +123,26 @@ namespace QuantityTakeoffManager.Tests
             EntityManagerDataLoader.LoadEntityManagerData(other);
 
             EntityManagerData record = managed.EntityManagerData;
-            Assert.Equal(new[] { "PELTELINEntityManager", "CL Main", "0520 1 10", "Curb, right", "Storm", "Match existing", "5" },
-                new[] { record.ApplicationName, record.AlignmentName, record.PayItem, record.Description, record.Function, record.DesignNotes, record.Value });
+            Assert.Equal(new[] { "PELTELINEntityManager", "CL Main", "0520 1 10", "Curb, right", "Storm", "Match existing", "5", "Phase 1, north" },
+                new[] { record.ApplicationName, record.AlignmentName, record.PayItem, record.Description, record.Function, record.DesignNotes, record.Value, record.ConstructionPhase });
             Assert.Equal("AutoCAD", other.EntityManagerData.ApplicationName);
             Assert.Equal("", other.EntityManagerData.AlignmentName);
+        }
+
+        [Fact]
+        public void CatalogLookupTakesTheAdhocNamedLikeTheUnitWhateverTheUnitsCase()
+        {
+            string catalog = Path.Combine(Path.GetTempPath(), "aecmerge" + Guid.NewGuid().ToString("N") + ".xml");
+            File.WriteAllText(catalog, File.ReadAllText(TestSupport.DataDirectory + "aecmerge.xml")
+                .Replace("units=\"EA\"", "units=\"Ea\"").Replace("<Adhoc Name=\"EA\" Value=\"0\" />", "<Adhoc Name=\"EA\" Value=\"4\" />"));
+            QuantityTakeoffObjectData data = new QuantityTakeoffObjectData();
+            data.PayItemXData.EntityPayItemDataList.Add(new TypedValue(1000, "0425 1351 "));
+
+            Assert.False(PayItemXmlDataLoader.LoadPayItemData(data, catalog));
+            File.Delete(catalog);
+
+            PayItemComputeMethodData method = data.PayItemDataList.Single().ComputeMethodData;
+            Assert.Equal(new[] { "EA", "4" }, new[] { method.UnitOfMeasure, method.QuantityValue });
         }
 
         [Fact]

@@ -36,11 +36,18 @@ namespace QuantityTakeoffManager.Tests
         public void ActivatingAnotherDrawingRebuildsTheAlignmentList()
         {
             using (HostForm host = StartHost())
-            using (QuantityTakeoffManagerForm form = RunCommand(host))
             {
-                TestSupport.Find<ComboBox>(host, "comboBoxDrawings").SelectedIndex = 1;
+                // Closed and run again: one activation still rebuilds the list once.
+                RunCommand(host).Close();
+                using (QuantityTakeoffManagerForm form = RunCommand(host))
+                {
+                    int rebuilds = 0;
+                    TestSupport.Find<ComboBox>(form, "comboBoxAlignments").SelectedIndexChanged += (sender, e) => rebuilds++;
+                    TestSupport.Find<ComboBox>(host, "comboBoxDrawings").SelectedIndex = 1;
 
-                Assert.Equal(new[] { "All", "UE North" }, AlignmentItems(form));
+                    Assert.Equal(new[] { "All", "UE North" }, AlignmentItems(form));
+                    Assert.Equal(1, rebuilds);
+                }
             }
         }
     }

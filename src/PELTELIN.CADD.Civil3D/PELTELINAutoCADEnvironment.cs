@@ -34,9 +34,10 @@ namespace PELTELIN.CADD.Civil3D
 
             using (RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(RegistryKeyName))
             {
-                if (registryKey != null && registryKey.GetValue(valueName) != null)
+                object value = registryKey?.GetValue(valueName);
+                if (value != null)
                 {
-                    directory = registryKey.GetValue(valueName).ToString();
+                    directory = value.ToString();
                 }
             }
 

@@ -10,7 +10,7 @@ namespace QuantityTakeoffManager
         /// <summary>
         /// Ids of the model space entities that carry pay item XData and, with includeXRefs, of those
         /// inside resolved external references. The ids are collected into a list first, because the
-        /// caller's loop adds debug points to the current space while it runs.
+        /// caller's loop can add debug points to the current space while it runs.
         /// </summary>
         private static List<ObjectId> GetObjectIdsWithPayItemData(bool includeXRefs)
         {

@@ -16,7 +16,7 @@ namespace QuantityTakeoffManager
         QuantityTakeoffManagerForm quantityTakeoffManagerForm;
 
         [CommandMethod("QuantityTakeoffManager")]
-        public void Test()
+        public void ShowQuantityTakeoffManager()
         {
             quantityTakeoffManagerForm = new QuantityTakeoffManagerForm();
            

@@ -90,7 +90,7 @@ namespace QuantityTakeoffManager
         private void QuantityTakeoffManagerForm_Load(object sender, EventArgs e)
         {
             InitializeAlignmentsComboBox();
-            InitializeSummaryReportsDataGidView();
+            InitializeSummaryReportsDataGridView();
             InitializeDirectories();
         }
 
@@ -108,7 +108,7 @@ namespace QuantityTakeoffManager
             comboBoxAlignments.SelectedIndex = 0;
         }
 
-        private void InitializeSummaryReportsDataGidView()
+        private void InitializeSummaryReportsDataGridView()
         {
             SummaryReportDefinitions summaryReportDefinitions = SummaryReportDefinitions.GetSummaryReportDefinitions(SummaryReportDefinitionsFile);
             summaryReportDefinitionBindingSource.DataSource = summaryReportDefinitions.ReportDefinitions;
@@ -206,9 +206,9 @@ namespace QuantityTakeoffManager
 
         private void buttonCreatePdf_Click(object sender, EventArgs e)
         {
-            using (var vm = new SummaryReportsBuilderForm(txtOutputFileLocation.Text))
+            using (var summaryReportsBuilderForm = new SummaryReportsBuilderForm(txtOutputFileLocation.Text))
             {
-                vm.ShowDialog();
+                summaryReportsBuilderForm.ShowDialog();
             }
         }
 

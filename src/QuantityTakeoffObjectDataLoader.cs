@@ -69,7 +69,7 @@ namespace QuantityTakeoffManager
                             maxOffset = offset;
                         }
                     }
-                    catch(System.Exception e1)
+                    catch(System.Exception)
                     {
 
                     }
@@ -326,11 +326,11 @@ namespace QuantityTakeoffManager
                     try
                     {
                         hatch = (Hatch)ent.Clone();
-                        double ara = hatch.Area;
-                        if (ara <= 1000) { hatch.PatternScale = 1; hatch.PatternSpace = 1; }
-                        else if (ara <= 10000) { hatch.PatternScale = 5; hatch.PatternSpace = 5; }
-                        else if (ara <= 100000) { hatch.PatternScale = 10; hatch.PatternSpace = 10; }
-                        else if (ara <= 1000000) { hatch.PatternScale = 50; hatch.PatternSpace = 50; }
+                        double area = hatch.Area;
+                        if (area <= 1000) { hatch.PatternScale = 1; hatch.PatternSpace = 1; }
+                        else if (area <= 10000) { hatch.PatternScale = 5; hatch.PatternSpace = 5; }
+                        else if (area <= 100000) { hatch.PatternScale = 10; hatch.PatternSpace = 10; }
+                        else if (area <= 1000000) { hatch.PatternScale = 50; hatch.PatternSpace = 50; }
                         else { hatch.PatternScale = 100; hatch.PatternSpace = 100; }
                         hatch.SetHatchPattern(HatchPatternType.PreDefined, "ANSI37");
                         hatch.EvaluateHatch(true);

@@ -10,7 +10,7 @@ using Autodesk.AECC.Interop.Land;
 
 using CategoryDictionaryData = System.Tuple<string, string, string, string>;
 
-using AdhocData = System.Tuple<string, string, string, string>;
+using PayItemDictionaryData = System.Tuple<string, string, string, string>;
 
 namespace QuantityTakeoffManager
 {
@@ -288,12 +288,9 @@ namespace QuantityTakeoffManager
 
             try
             {
-                int range1 = start;
-                int range2 = end;
-
                 var payItemsList = from item in doc.Descendants("PayItem")
-                                   where System.Convert.ToInt32(item.Element("PayItemID").Element("ID").Value.Substring(0, 4)) >= range1 && System.Convert.ToInt32(item.Element("PayItemID").Element("ID").Value.Substring(0, 4)) <= range2
-                                   select new AdhocData(
+                                   where System.Convert.ToInt32(item.Element("PayItemID").Element("ID").Value.Substring(0, 4)) >= start && System.Convert.ToInt32(item.Element("PayItemID").Element("ID").Value.Substring(0, 4)) <= end
+                                   select new PayItemDictionaryData(
                                         item.Element("PayItemID").Element("ID").Value,
                                         item.Element("PayItemDescription").Value,
                                         item.Element("UnitOfMeasure").Attribute("units").Value,

@@ -339,11 +339,8 @@ namespace QuantityTakeoffManager
                         // Update the Compute Method
                         payItemData.ComputeMethodData.ComputeMethod = mode;
 
-                        // Get the Quantity Formula
-                        string formula = mode;
-
                         // Replace the Text with the Respective Values
-                        quantityFormula = formula.Replace("ELEMENT_AREA", quantityTakeoffObjectData.Area.ToString());
+                        quantityFormula = mode.Replace("ELEMENT_AREA", quantityTakeoffObjectData.Area.ToString());
                         // The ELEMENT_ tokens are replaced first, so the shorter parameter names
                         // below cannot cut into them.
                         quantityFormula = quantityFormula.Replace("ELEMENT_COUNT", quantityTakeoffObjectData.Count.ToString());

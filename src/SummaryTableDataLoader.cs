@@ -21,8 +21,7 @@ namespace QuantityTakeoffManager
                 {
                     foreach (PayItemData pi in qtoObject.PayItemDataList)
                     {
-                        SummaryTableData sd;
-                        sd = new SummaryTableData
+                        SummaryTableData sd = new SummaryTableData
                         {
                             AlignmentName = qtoObject.EntityManagerData.AlignmentName,
                             ObjectId = qtoObject.ObjectId.ToString(),

@@ -65,10 +65,10 @@ namespace Autodesk.AutoCAD.DatabaseServices
         private readonly Point3d start;
         private readonly Point3d end;
 
-        public Line(Point3d pointer1, Point3d pointer2)
+        public Line(Point3d startPoint, Point3d endPoint)
         {
-            start = pointer1;
-            end = pointer2;
+            start = startPoint;
+            end = endPoint;
         }
 
         public double Length => Distance(start, end);
@@ -247,9 +247,9 @@ namespace Autodesk.AutoCAD.DatabaseServices
     {
         private readonly Point3d[] points;
 
-        public Solid(Point3d pointer1, Point3d pointer2, Point3d pointer3, Point3d pointer4)
+        public Solid(Point3d point1, Point3d point2, Point3d point3, Point3d point4)
         {
-            points = new[] { pointer1, pointer2, pointer3, pointer4 };
+            points = new[] { point1, point2, point3, point4 };
         }
 
         public Point3d GetPointAt(short index) => points[index];

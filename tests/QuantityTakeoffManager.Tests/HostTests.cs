@@ -10,13 +10,14 @@ namespace QuantityTakeoffManager.Tests
         private static string[] AlignmentItems(Form form) =>
             TestSupport.Find<ComboBox>(form, "comboBoxAlignments").Items.Cast<string>().ToArray();
 
-        /// <summary>Starts the host on the two test drawings and types the command there.</summary>
+        /// <summary>Types the command in the host and returns the window it opened.</summary>
         private static QuantityTakeoffManagerForm RunCommand(HostForm host)
         {
             host.RunCommand("quantitytakeoffmanager");
             return Application.OpenForms.OfType<QuantityTakeoffManagerForm>().Last();
         }
 
+        /// <summary>Starts the host on the two test drawings.</summary>
         private static HostForm StartHost() => new HostForm(typeof(QuantityTakeoffManagerForm).Assembly.Location,
             new[] { TestSupport.DrawingPath("TestRoad.xml"), TestSupport.DrawingPath("TestRoadXref.xml") });
 
